@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using Ext.Net;
+using PELTARO.MES.Site;
+using PELTARO.MES.Core.Model;
+using PELTARO.MES.Component.Tools.DotNetUI;
+using PELTARO.MES.Core.Bussiness.DMS;
+using PELTARO.MES.Core.Bussiness;
+
+namespace DMS.PublicDocument
+{
+    public class DocumentCopy : PageBase
+    {
+        protected System.Web.UI.HtmlControls.HtmlForm form1;
+        protected Ext.Net.ResourceManager MainResourceMgr;
+        protected Ext.Net.Hidden hidDocumentID;
+        protected Ext.Net.Hidden hidTargetDocumentID;
+        protected Ext.Net.TreePanel treeNodeTree;
+        protected Ext.Net.Button btnSave;
+        protected Ext.Net.Button btnClose;
+
+        bllPublicDocument _bllPublicDocument = new bllPublicDocument();
+        private string currentUser = DocumentHelper.FormatUserID(new LoginUserInfo().UserID);
+
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            const int OPERATION_POWER = 30;
+
+            if (!X.IsAjaxRequest)
+            {
+                
+                this.hidDocumentID.Text = Request["DocumentID"];
+
+                DMS_PUBLIC_DOCUMENT doc = _bllPublicDocument.GetOne(hidDocumentID.Text);
+                if (doc == null || doc.DELETE_FLAG == 0)
+                {
+                    Response.Redirect("NoDocumentAlert.aspx");
+                }
+
+                string operater = DocumentHelper.FormatUserID(new LoginUserInfo().UserID);
+                List<DMS_POWER> listPower = _bllPublicDocument.GetUserAllPowersOfDocument(hidDocumentID.Text, operater);
+                decimal? power = listPower.Max(d => d.POWER_LEVEL);
+                if (operater.Equals("ADMIN") || power == null || power < OPERATION_POWER)
+                {
+                    Response.Redirect("NoPowerAlert.aspx");
+                }
+
+                DMS_PUBLIC_DOCUMENT root = _bllPublicDocument.GetOne("DMSROOT");
+                DataTable dt = _bllPublicDocument.GetFolderTableWithPower(operater);
+
+                DocumentHelper.InitCatalog(root.OBJECT_ID, root.OBJECT_NAME, dt, this.treeNodeTree.Root);
+
+            }
+        }
+
+        protected void Save(object sender, DirectEventArgs e)
+        {
+            const int WRITE_POWER = 10;
+
+            string toTargetFolder = e.ExtraParams["targetFolder"];
+            List<DMS_POWER> listPower = _bllPublicDocument.GetUserAllPowersOfDocument(toTargetFolder, currentUser);
+            decimal? power = listPower.Max(d => d.POWER_LEVEL);
+            if (power == null || power < WRITE_POWER)
+            {
+                ShowMsgHelper.ShowMessageBoxAlertNoResult("失败", "<font color='red'>您没有目标文件夹的写入权限！</font>");
+            }
+            else
+            {
+                if (DocumentHelper.CopyFile(this.hidDocumentID.Text, toTargetFolder, currentUser))
+                {
+                    ShowMsgHelper.ShowMessageBoxAlert("成功", "<font color='green'>复制文件成功！</font>");
+                }
+                else
+                {
+                    ShowMsgHelper.ShowMessageBoxAlertNoResult("失败", "<font color='red'>复制文件失败！</font>");
+                }
+            }
+        }
+    }
+}
