@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Data;
+using DataView = System.Data.DataView;
 using Ext.Net;
 using System.IO;
 using PELTARO.MES.Core.Bussiness.DMS;
@@ -290,7 +291,7 @@ namespace DMS
         {
           if (Directory.Exists(filePath))
           {
-            Directory.Delete(filePath);
+            Directory.Delete(filePath, true);
           }
           result = true;
         }

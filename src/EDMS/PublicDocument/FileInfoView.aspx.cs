@@ -5,9 +5,9 @@ namespace DMS.PublicDocument
     using System.Collections.Generic;
     using System.Linq;
     using System.Web.UI;
-    using CIS.MES.Component.Tools.DotNetUI;
-    using CIS.MES.Core.Model;
-    using CIS.MES.Site;
+    using PELTARO.MES.Component.Tools.DotNetUI;
+    using PELTARO.MES.Core.Model;
+    using PELTARO.MES.Site;
 
     /// <summary>
     /// 文件信息类
@@ -17,7 +17,7 @@ namespace DMS.PublicDocument
         //
         // 公共文档Bll对象实例
         //
-        private CIS.MES.Core.Bussiness.DMS.bllPublicDocument _bllPublicDocument = new CIS.MES.Core.Bussiness.DMS.bllPublicDocument();
+        private PELTARO.MES.Core.Bussiness.DMS.bllPublicDocument _bllPublicDocument = new PELTARO.MES.Core.Bussiness.DMS.bllPublicDocument();
 
         /// <summary>
         /// 页面加载载入其他页面时，将在页面加载时处理

@@ -3,14 +3,15 @@ namespace DMS.PublicDocument
     using Ext.Net;
     using System;
     using System.Data;
+    using DataView = System.Data.DataView;
     using System.Collections.Generic;
     using System.Linq;
     using System.Web.UI;
-    using CIS.MES.Component.Tools.DotNetCode;
-    using CIS.MES.Component.Tools.DotNetUI;
-    using CIS.MES.Core.Bussiness;
-    using CIS.MES.Core.Model;
-    using CIS.MES.Site;
+    using PELTARO.MES.Component.Tools.DotNetCode;
+    using PELTARO.MES.Component.Tools.DotNetUI;
+    using PELTARO.MES.Core.Bussiness;
+    using PELTARO.MES.Core.Model;
+    using PELTARO.MES.Site;
 
     /// <summary>
     /// 权限分配类
@@ -31,7 +32,7 @@ namespace DMS.PublicDocument
         //
         // 公共文档Bll对象实例
         //
-        private CIS.MES.Core.Bussiness.DMS.bllPublicDocument _bllPublicDocument = new CIS.MES.Core.Bussiness.DMS.bllPublicDocument();
+        private PELTARO.MES.Core.Bussiness.DMS.bllPublicDocument _bllPublicDocument = new PELTARO.MES.Core.Bussiness.DMS.bllPublicDocument();
 
         /// <summary>
         /// 页面加载载入其他页面及回发情况时，将在页面加载时处理

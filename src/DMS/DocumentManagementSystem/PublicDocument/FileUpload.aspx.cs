@@ -150,7 +150,7 @@ namespace DMS.PublicDocument
             List<DMS_POWER> powers = GetPowers(document, cbxIsInherit.Checked);
 
             string strServerPath = DocumentHelper.GetPublicUploadPath(hidParentID.Text, true);
-            string strServerFullPath = strServerPath + "/" + document.OBJECT_NAME + document.LAST_NAME;
+            string strServerFullPath = strServerPath + "/" + document.OBJECT_ID + document.LAST_NAME;
             if (!String.IsNullOrEmpty(strServerPath))
             {
                 file.SaveAs(strServerFullPath);

@@ -14,7 +14,7 @@ namespace DMS
     public class WebUploader : System.Web.UI.Page
     {
         protected System.Web.UI.HtmlControls.HtmlForm form1;
-        protected PELTARO.MES.Site.UserControls.wucAttachmentUploaderExtend wucAttachmentUploaderExtend;
+        protected DMS.UserControls.wcAttachmentUploader wucAttachmentUploaderExtend;
 
         protected void Page_Load(object sender, EventArgs e)
         {
