@@ -97,7 +97,7 @@ run_tests() {
   start
   local status=0
   mono "$HOME/.nuget/packages/nunit.consolerunner/3.16.3/tools/nunit3-console.exe" \
-    "$ROOT/tests/bin/DMS.Tests.dll" --work="$RUN" --noheader || status=$?
+    "$ROOT/tests/bin/DMS.Tests.dll" --work="$RUN" --noheader --inprocess || status=$?
   grep -o 'total="[0-9]*" passed="[0-9]*" failed="[0-9]*"' "$RUN/TestResult.xml" | head -1 \
     | sed -E 's/total="[0-9]*" passed="([0-9]*)" failed="([0-9]*)"/tests: \1 passed, \2 failed/'
   stop

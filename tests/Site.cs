@@ -97,7 +97,7 @@ namespace DMS.Tests
                 var command = new NpgsqlCommand(sql, connection);
                 for (int i = 0; i < args.Length; i++)
                 {
-                    command.Parameters.AddWithValue("p" + i, args[i]);
+                    command.Parameters.AddWithValue("p" + i, args[i] ?? DBNull.Value);
                 }
                 object value = command.ExecuteScalar();
                 return value == DBNull.Value ? null : value;

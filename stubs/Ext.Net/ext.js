@@ -40,7 +40,7 @@ var Ext = {
     var last = args[args.length - 1], opts = last && typeof last === 'object' && !Array.isArray(last) ? args.pop() : {};
     Ext.post({ __ext_method: name, __ext_args: JSON.stringify(args) }, opts.success || successFn);
   },
-  event: function (uid, params) { Ext.post({ __ext_event: uid, __ext_params: JSON.stringify(params || {}) }); },
+  event: function (uid, params, success) { Ext.post({ __ext_event: uid, __ext_params: JSON.stringify(params || {}) }, success); },
   submit: function (uid) { Ext.get('__ext_click').value = uid; document.forms[0].submit(); },
   store: function (id, rows, uid) {
     var s = Ext.stores[id] || (Ext.stores[id] = { views: [] });
@@ -101,9 +101,9 @@ var Ext = {
         var sub = node.children && node.children.length ? draw(node.children) : null;
         if (sub) { sub.style.display = node.expanded ? '' : 'none'; li.appendChild(sub); }
         span.onclick = function () {
+          if (sub) sub.style.display = sub.style.display === 'none' || !span.classList.contains('sel') ? '' : 'none';
           Array.prototype.forEach.call(root.querySelectorAll('.x-node'), function (s) { s.classList.remove('sel'); });
           span.classList.add('sel');
-          if (sub) sub.style.display = sub.style.display === 'none' ? '' : 'none';
           Ext.trees[id](node);
         };
         ul.appendChild(li);
