@@ -96,7 +96,9 @@ run_tests() {
   dotnet build "$ROOT/tests/DMS.Tests.csproj" -nologo -v q
   start
   local status=0
-  mono "$HOME/.nuget/packages/nunit.consolerunner/3.16.3/tools/nunit3-console.exe" \
+  local packages
+  packages=$(dotnet nuget locals global-packages -l | sed 's/^[^:]*: //')
+  mono "$packages/nunit.consolerunner/3.16.3/tools/nunit3-console.exe" \
     "$ROOT/tests/bin/DMS.Tests.dll" --work="$RUN" --noheader --inprocess || status=$?
   grep -o 'total="[0-9]*" passed="[0-9]*" failed="[0-9]*"' "$RUN/TestResult.xml" | head -1 \
     | sed -E 's/total="[0-9]*" passed="([0-9]*)" failed="([0-9]*)"/tests: \1 passed, \2 failed/'

@@ -114,7 +114,7 @@ namespace Ext.Net
         }
     }
 
-    [ParseChildren(false)]
+    [ParseChildren(false), ControlBuilder(typeof(ChildTagBuilder))]
     public class ComboBox : TextField
     {
         protected override void RenderInput(HtmlTextWriter writer)
@@ -129,6 +129,15 @@ namespace Ext.Net
                 }
             }
             writer.Write("</select>");
+        }
+    }
+
+    /// <summary>Lets ext:Column / ext:ListItem children be written without runat="server".</summary>
+    public class ChildTagBuilder : ControlBuilder
+    {
+        public override Type GetChildControlType(string tagName, System.Collections.IDictionary attribs)
+        {
+            return tagName.EndsWith(":Column") ? typeof(Column) : tagName.EndsWith(":ListItem") ? typeof(ListItem) : null;
         }
     }
 

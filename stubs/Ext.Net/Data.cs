@@ -118,7 +118,7 @@ namespace Ext.Net
     }
 
     /// <summary>A table of its store's rows by its Column children; clicked rows are selected and posted back.</summary>
-    [ParseChildren(false)]
+    [ParseChildren(false), ControlBuilder(typeof(ChildTagBuilder))]
     public class GridPanel : Component
     {
         public GridPanel()

@@ -23,6 +23,7 @@ var Ext = {
   notify: function (title, html) {
     var box = document.createElement('div');
     box.className = 'x-notify';
+    box.style.bottom = 8 + 56 * document.querySelectorAll('.x-notify').length + 'px';
     box.innerHTML = '<b>' + Ext.esc(title) + '</b><div>' + html + '</div>';
     document.body.appendChild(box);
     setTimeout(function () { box.remove(); }, 4000);
@@ -115,7 +116,7 @@ var Ext = {
   }
 };
 document.write('<style>.x-panel,.x-grid,.x-tree,.x-dataview{border:1px solid #99bbe8;margin:4px;padding:4px}' +
-  '.x-title{background:#dfe8f6;font-weight:bold;padding:2px}.x-window{position:fixed;top:10%;left:25%;min-width:320px;background:#fff;border:1px solid #99bbe8;padding:4px;z-index:10}' +
+  '.x-title{background:#dfe8f6;font-weight:bold;padding:2px}.x-window{position:fixed;top:10%;left:25%;min-width:320px;background:#fff;border:1px solid #99bbe8;padding:4px;z-index:10;max-height:80%;overflow:auto}' +
   '.x-msg{z-index:20}.x-notify{position:fixed;right:8px;bottom:8px;background:#ffe;border:1px solid #cc9;padding:6px}' +
   '.x-field label{display:inline-block;width:110px}.x-field{margin:2px}.sel{background:#c3daf9}.x-node,.x-item,tr{cursor:pointer}' +
   '.x-item{display:inline-block;width:120px;margin:4px;text-align:center}</style>');
