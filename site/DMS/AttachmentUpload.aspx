@@ -1,0 +1,15 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="DMS.AttachmentUpload" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title>上传附件</title>
+</head>
+<body>
+    <form id="form1" runat="server" enctype="multipart/form-data">
+        <input type="file" name="file" multiple />
+        <input type="submit" value="上传" />
+    </form>
+    <script>document.getElementById('form1').action = 'AttachmentUploadHandler.aspx' + location.search;</script>
+</body>
+</html>
