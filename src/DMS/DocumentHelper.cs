@@ -123,7 +123,7 @@ namespace DMS
     public static bool MoveFile(string documentID, string targetDocumentID, string createUser)
     {
       bllPublicDocument pbllPublicDocument = new bllPublicDocument();
-      DMS_PUBLIC_DOCUMENT modelPDocument = new DMS_PUBLIC_DOCUMENT();
+      DMS_PUBLIC_DOCUMENT modelPDocument = pbllPublicDocument.GetOne(documentID);
       DMS_PUBLIC_DOCUMENT model = pbllPublicDocument.GetOne(documentID);
       string namePath = pbllPublicDocument.GetDocumentNamePath(documentID);
       decimal? seqNo = pbllPublicDocument.GetFolderChildrenMaxSeqNo(targetDocumentID);
@@ -189,7 +189,7 @@ namespace DMS
 
       bllPublicDocument pbllPublicDocument = new bllPublicDocument();
       DMS_PUBLIC_DOCUMENT model = pbllPublicDocument.GetOne(documentID);
-      DMS_PUBLIC_DOCUMENT modelPDocument = new DMS_PUBLIC_DOCUMENT();
+      DMS_PUBLIC_DOCUMENT modelPDocument = pbllPublicDocument.GetOne(documentID);
       List<DMS_POWER> listPowers = new List<DMS_POWER>();
       modelPDocument.OBJECT_ID = CommonHelper.GetGuid;
       modelPDocument.OBJECT_NAME = model.OBJECT_NAME;
