@@ -19,12 +19,12 @@
         </ext:FormPanel>
         <ext:GridPanel ID="gpnlDocument" runat="server" Title="查询结果">
             <ext:Store ID="sreDocument" runat="server" IDProperty="OBJECT_ID" />
-            <ext:Column runat="server" DataIndex="OBJECT_NAME" Text="文件名" />
-            <ext:Column runat="server" DataIndex="LAST_NAME" Text="扩展名" />
-            <ext:Column runat="server" DataIndex="TOPIC_NAME" Text="主题" />
-            <ext:Column runat="server" DataIndex="SUMMARY" Text="摘要" />
-            <ext:Column runat="server" DataIndex="CREATE_USER" Text="创建人" />
-            <ext:Column runat="server" DataIndex="CREATE_DATE" Text="创建时间" />
+            <ext:Column DataIndex="OBJECT_NAME" Text="文件名" />
+            <ext:Column DataIndex="LAST_NAME" Text="扩展名" />
+            <ext:Column DataIndex="TOPIC_NAME" Text="主题" />
+            <ext:Column DataIndex="SUMMARY" Text="摘要" />
+            <ext:Column DataIndex="CREATE_USER" Text="创建人" />
+            <ext:Column DataIndex="CREATE_DATE" Text="创建时间" />
             <ext:GridView ID="GridView1" runat="server" />
             <ext:PagingToolbar ID="PagingToolBar1" runat="server" />
         </ext:GridPanel>

@@ -10,9 +10,9 @@
         <ext:ResourceManager ID="MainResourceMgr" runat="server" />
         <ext:GridPanel ID="gpnlDocument" runat="server" Title="已删除的文档">
             <ext:Store ID="sreDocument" runat="server" IDProperty="OBJECT_ID" OnReadData="BindData" />
-            <ext:Column runat="server" DataIndex="OBJECT_NAME" Text="名称" />
-            <ext:Column runat="server" DataIndex="LAST_NAME" Text="扩展名" />
-            <ext:Column runat="server" DataIndex="MODIFY_DATE" Text="修改时间" />
+            <ext:Column DataIndex="OBJECT_NAME" Text="名称" />
+            <ext:Column DataIndex="LAST_NAME" Text="扩展名" />
+            <ext:Column DataIndex="MODIFY_DATE" Text="修改时间" />
             <ext:GridView ID="GridView1" runat="server" />
             <ext:PagingToolbar ID="PagingToolBar1" runat="server" />
         </ext:GridPanel>

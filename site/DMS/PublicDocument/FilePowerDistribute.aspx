@@ -73,8 +73,8 @@
         <ext:Window ID="winUser" runat="server" Title="选择用户（点击选中或取消）" Hidden="true">
             <ext:GridPanel ID="gpnlUser" runat="server">
                 <ext:Store ID="sreUser" runat="server" IDProperty="USER_ID" />
-                <ext:Column runat="server" DataIndex="USER_ID" Text="用户ID" />
-                <ext:Column runat="server" DataIndex="USER_NAME" Text="用户名" />
+                <ext:Column DataIndex="USER_ID" Text="用户ID" />
+                <ext:Column DataIndex="USER_NAME" Text="用户名" />
                 <ext:GridView ID="GridView4" runat="server" />
             </ext:GridPanel>
             <ext:Button ID="Button3" runat="server" Text="确定" Handler="okUser();" />
