@@ -255,7 +255,7 @@ namespace Ext.Net
         protected override void Render(HtmlTextWriter writer)
         {
             writer.Write("<div class=\"x-field\"><input type=\"file\" multiple id=\"" + ClientID + "\" name=\"" + UniqueID + "\" />"
-                + "<button type=\"button\" onclick=\"Ext.event('" + UniqueID + "',{},function(){Ext.get('" + ClientID + "').value='';Ext.notify('上传','上传完成');})\">上传</button></div>");
+                + "<button type=\"button\" onclick=\"if(Ext.get('" + ClientID + "').value)Ext.event('" + UniqueID + "',{},function(){Ext.get('" + ClientID + "').value='';Ext.notify('上传','上传完成');})\">上传</button></div>");
         }
     }
 

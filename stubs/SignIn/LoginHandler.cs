@@ -10,7 +10,7 @@ namespace SignIn
     {
         public void ProcessRequest(HttpContext context)
         {
-            string userID = context.Request["UserID"];
+            string userID = context.Request.QueryString["UserID"];
             HttpCookie cookie = new HttpCookie("UserID", HttpUtility.UrlEncode(userID ?? "")) { Path = "/" };
             if (string.IsNullOrEmpty(userID))
             {
