@@ -47,12 +47,14 @@ namespace DMS.Tests
         [Test]
         public void UploadHandlerSavesWhatTestUploadFile2Posts()
         {
-            var site = new Site(null);
+            string user = Site.NewUser(), obj = Site.NewID("O");
+            var site = new Site(user);
             StringAssert.Contains("<form action=\"UploadHandler.ashx\" method=\"post\" enctype=\"multipart/form-data\">", site.Get("DMS/TestUploadFile2.aspx"));
-            string obj = Site.NewID("O");
-            site.Post("DMS/UploadHandler.ashx", new Dictionary<string, string> { { "type", "1" }, { "objectId", obj } }, TwoFiles);
-            CollectionAssert.AreEqual(new[] { "a.txt=alpha", "b.pdf=beta" }, Saved(obj));
-            Assert.AreEqual("admin", Site.Scalar("select string_agg(distinct upload_user, ',') from dms_attachment where object_id = @p0", obj));
+            site.Post("DMS/UploadHandler.ashx", new Dictionary<string, string> { { "type", "1" }, { "objectId", obj } }, TwoFiles.Concat(new[] { "h=c.aspx=gamma" }).ToArray());
+            CollectionAssert.AreEqual(new[] { "a.txt=alpha", "b.pdf=beta", "c.aspx=gamma" }, Saved(obj));
+            Assert.AreEqual(user, Site.Scalar("select string_agg(distinct upload_user, ',') from dms_attachment where object_id = @p0", obj));
+            site.Get("Files/" + Site.Scalar("select file_path || '/' || file_id || '.aspx' from dms_attachment where object_id = @p0 and file_name = 'c.aspx'", obj));
+            Assert.AreEqual(System.Net.HttpStatusCode.Forbidden, site.Response.StatusCode);
         }
 
         [Test]
@@ -152,7 +154,7 @@ namespace DMS.Tests
             anonymous.Post("DMS/AttachmentUploadHandler.aspx?type=1&objectId=" + obj, null, TwoFiles);
             StringAssert.EndsWith("/NoPowerAlert.aspx", anonymous.LandedOn);
             anonymous.Post("DMS/UploadHandler.ashx?objectId=" + obj, null, TwoFiles);
-            Assert.IsTrue(anonymous.Response.IsSuccessStatusCode);
+            Assert.AreEqual(System.Net.HttpStatusCode.InternalServerError, anonymous.Response.StatusCode);
             Assert.AreEqual(0L, Site.Scalar("select count(*) from dms_attachment where object_id = @p0", obj));
             Assert.AreEqual(0L, Site.Scalar("select count(*) from wis_productfile where material_id = @p0", obj));
         }

@@ -1,3 +1,4 @@
+using System.Net.Http;
 using NUnit.Framework;
 
 namespace DMS.Tests
@@ -19,6 +20,9 @@ namespace DMS.Tests
             var site = new Site(null);
             site.Get("DMS/PublicDocument/DocumentDefault.aspx");
             StringAssert.EndsWith("/NoPowerAlert.aspx", site.LandedOn);
+            var request = new HttpRequestMessage(HttpMethod.Get, Site.Url + "DMS/PublicDocument/DocumentDefault.aspx");
+            request.Headers.Add("Cookie", "UserID=ADMIN");
+            StringAssert.EndsWith("/NoPowerAlert.aspx", new HttpClient(new HttpClientHandler { UseCookies = false }).SendAsync(request).Result.RequestMessage.RequestUri.AbsolutePath);
         }
     }
 }

@@ -1,8 +1,9 @@
 // Stand-in for the MES sign-in, which is not part of this module: Login.ashx?UserID=X signs
-// the user X in (cookie "UserID", read by PageBase.LoginUserInfo); Login.ashx with no UserID
-// signs out. No password is checked.
+// the user X in (the signed forms ticket, read by PageBase.LoginUserInfo); Login.ashx with no
+// UserID signs out. No password is checked.
 using System;
 using System.Web;
+using System.Web.Security;
 
 namespace SignIn
 {
@@ -11,12 +12,14 @@ namespace SignIn
         public void ProcessRequest(HttpContext context)
         {
             string userID = context.Request.QueryString["UserID"];
-            HttpCookie cookie = new HttpCookie("UserID", HttpUtility.UrlEncode(userID ?? "")) { Path = "/" };
             if (string.IsNullOrEmpty(userID))
             {
-                cookie.Expires = DateTime.Now.AddDays(-1);
+                FormsAuthentication.SignOut();
             }
-            context.Response.Cookies.Add(cookie);
+            else
+            {
+                FormsAuthentication.SetAuthCookie(userID, false);
+            }
             context.Response.Redirect(context.Request["ReturnUrl"] ?? "~/DMS/PublicDocument/DocumentDefault.aspx");
         }
 

@@ -15,14 +15,13 @@ namespace PELTARO.MES.Site
         public class LoginUserInfo
         {
             /// <summary>
-            /// 登录用户ID（来自登录Cookie“UserID”，未登录时为空字符串）
+            /// 登录用户ID（来自签名的登录票据，未登录时为空字符串）
             /// </summary>
             public string UserID
             {
                 get
                 {
-                    HttpCookie cookie = HttpContext.Current.Request.Cookies["UserID"];
-                    return cookie == null ? "" : HttpUtility.UrlDecode(cookie.Value);
+                    return HttpContext.Current.User == null ? "" : HttpContext.Current.User.Identity.Name;
                 }
             }
         }

@@ -40,7 +40,7 @@ namespace DMS
                             attachment.FILE_NAME = file.FileName;
                             attachment.FILE_ID = PELTARO.MES.Component.Tools.DotNetCode.CommonHelper.GetGuid;
                             attachment.UPLOAD_DATE = DateTime.Now;
-                            attachment.UPLOAD_USER = "admin";
+                            attachment.UPLOAD_USER = new PageBase.LoginUserInfo().UserID;
                             Console.WriteLine("1111");
                             string date = DateTime.Now.ToString("yyyyMMdd");
                             //构建上传的附件文件夹路径
@@ -66,6 +66,7 @@ namespace DMS
             catch (Exception ex)
             {
                 Console.WriteLine("2" + ex.Message.ToString());
+                context.Response.StatusCode = 500;
             }
 
         }
