@@ -85,9 +85,11 @@ namespace DMS.Tests
             Site.Grant(file, reader, 3);
             Site.Grant(target, user, 3);
             StringAssert.Contains("您没有目标文件夹的写入权限", Save(user, page, file, target));
+            Site.Grant(target, reader, 10);
+            var site = new Site(reader);
+            StringAssert.Contains("您没有管理权限", (string)site.Event(Pages + page, "btnSave", new Dictionary<string, string> { { "hidDocumentID", file } }, new { targetFolder = target })["script"]);
             Assert.AreEqual(0L, Site.Scalar("select count(*) from dms_public_document where parent_object_id = @p0", target));
             Assert.IsTrue(File.Exists(FilePath(source, file)));
-            var site = new Site(reader);
             site.Get(Pages + page + "?DocumentID=" + file);
             StringAssert.EndsWith("/NoPowerAlert.aspx", site.LandedOn);
         }

@@ -176,6 +176,19 @@ namespace DMS.Tests
         }
 
         [Test]
+        public void SavesNeedThePowerOnThePostedFolder()
+        {
+            string user = Site.NewUser("DOCADMIN");
+            string folder = NewFolder("ADMIN", user, 3);
+            var site = new Site(user);
+            StringAssert.Contains("添加失败", (string)site.Event(Dir + "FolderAdd.aspx", "btnSave", F("hidParentID", folder, "tfdObjectName", "子夹"))["script"]);
+            StringAssert.Contains("修改失败", (string)site.Event(Dir + "FolderInfoEdit.aspx", "btnSave", F("hdnDocumentID", folder, "tfdObjectName", "改名"))["script"]);
+            StringAssert.Contains("写入权限", (string)site.Event(Dir + "FileUpload.aspx", "MultiUpload1", F("hidParentID", folder), null, "MultiUpload1=a.txt=x")["script"]);
+            Assert.AreEqual(0L, Site.Scalar("select count(*) from dms_public_document where parent_object_id = @p0", folder));
+            Assert.AreEqual("夹" + folder, Site.Scalar("select object_name from dms_public_document where object_id = @p0", folder));
+        }
+
+        [Test]
         public void AddedFoldersAndUploadedFilesInheritTheFoldersPowersAndTheCreatorManages()
         {
             string user = Site.NewUser("DOCADMIN"), reader = Site.NewUser();

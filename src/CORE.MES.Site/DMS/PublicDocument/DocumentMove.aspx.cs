@@ -62,6 +62,12 @@ namespace DMS.PublicDocument
             const int WRITE_POWER = 10;
             
             string toTargetFolder = e.ExtraParams["targetFolder"];
+            decimal? sourcePower = _bllPublicDocument.GetUserAllPowersOfDocument(this.hidDocumentID.Text, currentUser).Max(d => d.POWER_LEVEL);
+            if (currentUser.Equals("ADMIN") || sourcePower == null || sourcePower < 30)
+            {
+                ShowMsgHelper.ShowMessageBoxAlertNoResult("失败", "<font color='red'>您没有管理权限！</font>");
+                return;
+            }
             List<DMS_POWER> listPower = _bllPublicDocument.GetUserAllPowersOfDocument(toTargetFolder, currentUser);
             decimal? power = listPower.Max(d => d.POWER_LEVEL);
             if (power == null || power < WRITE_POWER)

@@ -144,6 +144,12 @@ namespace DMS.PublicDocument
         protected void MultiUpload1_FileUpload(object sender, Ext.Net.FileUploadEventArgs e)
         {
             HttpPostedFile file = e.PostedFile;
+            decimal? maxPowerLevel = _bllPublicDocument.GetUserAllPowersOfDocument(hidParentID.Text, currentUserID).Max(d => d.POWER_LEVEL);
+            if (maxPowerLevel == null || maxPowerLevel < 10)
+            {
+                Ext.Net.X.Msg.Notify("失败", "<font color='red'>您没有该文件夹的写入权限！</font>").Show();
+                return;
+            }
             // 生成Document
             DMS_PUBLIC_DOCUMENT document = GetDocument(file);
             // 获取权限

@@ -47,6 +47,12 @@ namespace DMS.PublicDocument
             int adminPowerLevel = 30;
             List<DMS_POWER> powers = new List<DMS_POWER>();
             string userId = DocumentHelper.FormatUserID((new PageBase.LoginUserInfo()).UserID);
+            decimal? maxPowerLevel = _bllPublicDocument.GetUserAllPowersOfDocument(hidParentID.Text, userId).Max(d => d.POWER_LEVEL);
+            if (!userId.Equals("ADMIN") && (maxPowerLevel == null || maxPowerLevel < 20))
+            {
+                ShowMsgHelper.ShowMessageBoxAlertNoResult("失败", "<font color='red'>添加失败！</font>");
+                return;
+            }
 
             //Document
             DMS_PUBLIC_DOCUMENT document = new DMS_PUBLIC_DOCUMENT();

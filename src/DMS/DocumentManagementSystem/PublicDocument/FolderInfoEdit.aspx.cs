@@ -43,6 +43,12 @@ namespace DMS.PublicDocument
         protected void Save(object sender, Ext.Net.DirectEventArgs e)
         {
             string userId = DocumentHelper.FormatUserID((new PageBase.LoginUserInfo()).UserID);
+            decimal? maxPowerLevel = _bllPublicDocument.GetUserAllPowersOfDocument(hdnDocumentID.Text, userId).Max(d => d.POWER_LEVEL);
+            if (maxPowerLevel == null || maxPowerLevel < 30)
+            {
+                ShowMsgHelper.ShowMessageBoxAlertNoResult("失败", "<font color='red'>修改失败！</font>");
+                return;
+            }
 
             DMS_PUBLIC_DOCUMENT documentOld = _bllPublicDocument.GetOne(hdnDocumentID.Text);
             string folderPath = _bllPublicDocument.GetDocumentNamePath(hdnDocumentID.Text);
