@@ -102,13 +102,13 @@ namespace DMS.Tests
         [Test]
         public void DeleteIsRefusedWithoutManagingPowerOnTheDocumentOrAChild()
         {
-            string folder = Doc("DMSROOT", 0), kept = Doc(folder, 1, "保留.txt");
+            string folder = Doc("DMSROOT", 0), kept = Doc(folder, 1, "保留<1>.txt");
             string user = Site.NewUser("DOCADMIN");
             Site.Grant(folder, user, 30);
             Site.Grant(kept, user, 3);
             var site = new Site(user);
 
-            StringAssert.Contains("保留.txt", Script(site.Direct(Page, "DeleteDocument", new object[] { folder })));
+            StringAssert.Contains("保留&lt;1&gt;.txt", Script(site.Direct(Page, "DeleteDocument", new object[] { folder })));
             StringAssert.Contains("您没有管理权限", Script(site.Direct(Page, "DeleteDocument", new object[] { kept })));
             StringAssert.Contains("文档已被移动或删除", Script(site.Direct(Page, "DeleteDocument", new object[] { "NONE" })));
             Assert.AreEqual(2L, Site.Scalar("select count(*) from dms_public_document where object_id in (@p0, @p1)", folder, kept));

@@ -170,7 +170,7 @@ namespace DMS.PublicDocument
                             {
                                 displayParent = "";
                             }
-                            noPowerInfo.Append("<font color='red'>" + dr["PATHNAME"].ToString() + displayParent + "</font></br>");
+                            noPowerInfo.Append("<font color='red'>" + HttpUtility.HtmlEncode(dr["PATHNAME"].ToString() + displayParent) + "</font></br>");
 
                         }
                         ShowMsgHelper.ShowMessageBoxAlertNoResult("失败", noPowerInfo.ToString());

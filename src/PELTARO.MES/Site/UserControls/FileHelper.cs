@@ -53,6 +53,10 @@ namespace PELTARO.MES.Site.UserControls
         public static void DownLoadAttachment(string fileId, Page page)
         {
             DMS_ATTACHMENT attachment = new bllAttachment().GetOne(fileId);
+            if (attachment == null)
+            {
+                return;
+            }
             page.Response.Clear();
             page.Response.ContentType = "application/octet-stream";
             page.Response.AddHeader("Content-Disposition", "attachment; filename=" + HttpUtility.UrlEncode(attachment.FILE_NAME, Encoding.UTF8));
@@ -76,6 +80,10 @@ namespace PELTARO.MES.Site.UserControls
                     foreach (string fileId in fileIds)
                     {
                         DMS_ATTACHMENT attachment = bll.GetOne(fileId);
+                        if (attachment == null)
+                        {
+                            continue;
+                        }
                         using (Stream entry = zip.CreateEntry(attachment.FILE_NAME).Open())
                         using (FileStream file = File.OpenRead(GetAttachmentFile(attachment)))
                         {
