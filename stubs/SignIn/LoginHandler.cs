@@ -1,7 +1,6 @@
 // Stand-in for the MES sign-in, which is not part of this module: Login.ashx?UserID=X signs
 // the user X in (the signed forms ticket, read by PageBase.LoginUserInfo); Login.ashx with no
 // UserID signs out. No password is checked.
-using System;
 using System.Web;
 using System.Web.Security;
 
