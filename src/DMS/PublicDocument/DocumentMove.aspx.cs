@@ -63,7 +63,7 @@ namespace DMS.PublicDocument
             
             string toTargetFolder = e.ExtraParams["targetFolder"];
             decimal? sourcePower = _bllPublicDocument.GetUserAllPowersOfDocument(this.hidDocumentID.Text, currentUser).Max(d => d.POWER_LEVEL);
-            if (currentUser.Equals("ADMIN") || sourcePower == null || sourcePower < 30)
+            if (currentUser.Equals("ADMIN") || sourcePower == null || sourcePower < (int)DMS.EnumData.PowerLevel.管理)
             {
                 ShowMsgHelper.ShowMessageBoxAlertNoResult("失败", "<font color='red'>您没有管理权限！</font>");
                 return;

@@ -137,7 +137,7 @@ namespace DMS.PublicDocument
             currentMaxSeqNo = currentMaxSeqNo == null ? 0 : lstPowers.Max(d => d.SEQ_NO);
 
             // 添加管理权限
-            lstPowers.Add(new DMS_POWER() { P_ID = CommonHelper.GetGuid, OBJECT_ID = document.OBJECT_ID, USER_ID = currentUserID, USER_TYPE = 1, POWER_LEVEL = adminPowerLevel, SEQ_NO = currentMaxSeqNo == null ? null : Decimal.Add((decimal)currentMaxSeqNo, (decimal)1), CREATE_USER = currentUserID, CREATE_DATE = DateTime.Now });
+            lstPowers.Add(new DMS_POWER() { P_ID = CommonHelper.GetGuid, OBJECT_ID = document.OBJECT_ID, USER_ID = currentUserID, USER_TYPE = 1, POWER_LEVEL = adminPowerLevel, SEQ_NO = currentMaxSeqNo == null ? null : Decimal.Add((decimal)currentMaxSeqNo, 1), CREATE_USER = currentUserID, CREATE_DATE = DateTime.Now });
             return lstPowers;
         }
         // 上传文件

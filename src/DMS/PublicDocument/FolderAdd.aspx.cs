@@ -99,7 +99,7 @@ namespace DMS.PublicDocument
                 currentMaxSeqNo = powers.Max(d => d.SEQ_NO);
                 currentMaxSeqNo = currentMaxSeqNo == null ? 0 : powers.Max(d => d.SEQ_NO);
                 // 添加管理权限
-                powers.Add(new DMS_POWER() { P_ID = CommonHelper.GetGuid, OBJECT_ID = document.OBJECT_ID, USER_ID = userId, USER_TYPE = 1, POWER_LEVEL = adminPowerLevel, SEQ_NO = currentMaxSeqNo == null ? null : Decimal.Add((decimal)currentMaxSeqNo, (decimal)1), CREATE_USER = userId, CREATE_DATE = DateTime.Now });
+                powers.Add(new DMS_POWER() { P_ID = CommonHelper.GetGuid, OBJECT_ID = document.OBJECT_ID, USER_ID = userId, USER_TYPE = 1, POWER_LEVEL = adminPowerLevel, SEQ_NO = currentMaxSeqNo == null ? null : Decimal.Add((decimal)currentMaxSeqNo, 1), CREATE_USER = userId, CREATE_DATE = DateTime.Now });
             }
 
             bool result = _bllPublicDocument.Add(document, powers);

@@ -44,7 +44,7 @@ namespace DMS.PublicDocument
         {
             string userId = DocumentHelper.FormatUserID((new PageBase.LoginUserInfo()).UserID);
             decimal? maxPowerLevel = _bllPublicDocument.GetUserAllPowersOfDocument(hdnDocumentID.Text, userId).Max(d => d.POWER_LEVEL);
-            if (maxPowerLevel == null || maxPowerLevel < 30)
+            if (maxPowerLevel == null || maxPowerLevel < (int)DMS.EnumData.PowerLevel.管理)
             {
                 ShowMsgHelper.ShowMessageBoxAlertNoResult("失败", "<font color='red'>修改失败！</font>");
                 return;
